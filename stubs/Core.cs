@@ -112,12 +112,11 @@ namespace UnityEngine
         public Vector2 size;
     }
 
-    /// <summary>Silent: it only remembers whether it plays.</summary>
+    /// <summary>Silent.</summary>
     public class AudioSource : Behaviour
     {
-        public bool isPlaying;
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
+        public void Stop() { }
     }
 
     public static class AudioListener

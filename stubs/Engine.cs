@@ -112,7 +112,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public bool CompareTag(string tag) => gameObject.tag == tag;
         internal Component Clone() => (Component)MemberwiseClone();
     }
