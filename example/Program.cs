@@ -108,7 +108,7 @@ static class Program
         GameObject qipao = Make("qipaoFather", canvas);
         for (int i = 0; i < 4; i++) Make("spawn" + i, qipao, -270 + 180 * i, -700);
 
-        Text money = Label("MoneyText", canvas, -200, 600);
+        Text money = Label("MoneyText", canvas, -200, 600, "$0");
         Text count = Label("FishCountText", canvas, 0, 600);
         Text metres = Label("MIText", canvas, 0, 500, "", false);
         Text fens = Label("fens", canvas, 0, 200, "", false);
