@@ -244,16 +244,17 @@ public class butManager : MonoBehaviour {
     private void OnApplicationPause() {
         if (isPause)
         {
-            EXITtime = PlayerPrefs.GetString("Time", "" + System.DateTime.Now);
-            Nowtime = "" + System.DateTime.Now;
+            EXITtime = PlayerPrefs.GetString("Time", System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            Nowtime = System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture);
             //计算时间差，以分钟为单位
-            int dayToMinute = int.Parse(Nowtime.Split(' ')[0].Split('/')[0]) * 30 + int.Parse(Nowtime.Split(' ')[0].Split('/')[1]) + int.Parse(Nowtime.Split(' ')[0].Split('/')[2]) * 365 - (int.Parse(EXITtime.Split(' ')[0].Split('/')[0]) * 30 + int.Parse(EXITtime.Split(' ')[0].Split('/')[1]) + int.Parse(EXITtime.Split(' ')[0].Split('/')[2]) * 365);
+            int dayToMinute = (System.DateTime.Parse(Nowtime.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture) - System.DateTime.Parse(EXITtime.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture)).Days;
             //时间化为秒，EXIT的「PM」时交替
             NOWtimeInt = int.Parse(Nowtime.Split(' ')[1].Split(':')[0]) * 60 * 60 + int.Parse(Nowtime.Split(' ')[1].Split(':')[1]) * 60 + int.Parse(Nowtime.Split(' ')[1].Split(':')[2]);
-            // Hours read as a 12-hour clock, so 12 hours are added for a "PM" stamp.
-            NOWtimeInt = Nowtime.Contains("PM") ? NOWtimeInt + 12 * 60 * 60 : NOWtimeInt;
+            // Stamps are written on the 24-hour clock; a 12-hour one (an older save) reads 12 AM as
+            // hour 0 and a "PM" hour as 12 more.
+            NOWtimeInt = Nowtime.Contains("PM") ? NOWtimeInt % (12 * 60 * 60) + 12 * 60 * 60 : Nowtime.Contains("AM") ? NOWtimeInt % (12 * 60 * 60) : NOWtimeInt;
             EXITtimeInt = int.Parse(EXITtime.Split(' ')[1].Split(':')[0]) * 60 * 60 + int.Parse(EXITtime.Split(' ')[1].Split(':')[1]) * 60 + int.Parse(EXITtime.Split(' ')[1].Split(':')[2]);
-            EXITtimeInt = EXITtime.Contains("PM") ? EXITtimeInt + 12 * 60 * 60 : EXITtimeInt;
+            EXITtimeInt = EXITtime.Contains("PM") ? EXITtimeInt % (12 * 60 * 60) + 12 * 60 * 60 : EXITtime.Contains("AM") ? EXITtimeInt % (12 * 60 * 60) : EXITtimeInt;
             // Elapsed minutes: the second difference in whole minutes plus the day difference
             // times 1440.
             Offlinetime = (NOWtimeInt - EXITtimeInt) / 60 + dayToMinute * 24 * 60;
@@ -279,7 +280,7 @@ public class butManager : MonoBehaviour {
         save();
     }
     private void save() {
-        EXITtime = "" + System.DateTime.Now;
+        EXITtime = System.DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture);
         // Every key is wiped and rewritten, so only the six keys below survive a save.
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("Money", Money);

@@ -13,7 +13,10 @@ sealed class Game
     public readonly string Dir;
     public string Screen;
 
-    public Game(string dir = null, params string[] prefs)
+    public Game(string dir = null, params string[] prefs) : this(dir, null, prefs) { }
+
+    /// <summary>Runs under a device locale such as "de_DE.UTF-8"; without one, under the invariant culture.</summary>
+    public Game(string dir, string locale, string[] prefs)
     {
         Dir = dir ?? Directory.CreateTempSubdirectory("fishing").FullName;
         if (prefs.Length > 0) File.WriteAllLines(Prefs, prefs);
@@ -21,7 +24,8 @@ sealed class Game
         {
             WorkingDirectory = Dir, RedirectStandardInput = true, RedirectStandardOutput = true
         };
-        start.Environment["DOTNET_SYSTEM_GLOBALIZATION_INVARIANT"] = "1";
+        start.Environment["DOTNET_SYSTEM_GLOBALIZATION_INVARIANT"] = locale == null ? "1" : "0";
+        if (locale != null) start.Environment["LC_ALL"] = locale;
         process = Process.Start(start);
         Screen = Read();
     }

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -196,7 +198,7 @@ public class JobTests
     [Fact]
     public void PauseAndQuitSaveAndTheNextStartPaysOfflineEarnings()
     {
-        var game = new Game();
+        var game = new Game(null, "de_DE.UTF-8", []);
         game.Send("tap gameLength");
         game.Send("pause");
         Assert.Contains("Length\t40", File.ReadAllText(game.Prefs));
@@ -204,7 +206,7 @@ public class JobTests
         Assert.Contains("[ad] interstitial shown", game.Send("resume"));
         game.Close();
         game.SetTime(5);
-        var next = new Game(game.Dir);
+        var next = new Game(game.Dir, "de_DE.UTF-8", []);
         Assert.Contains("OfflinePlane/amount: +$5", next.Screen);
         Assert.Contains("button gameLength: disabled", next.Screen);
         string s = next.Send("tap OfflineClaim");
@@ -222,6 +224,20 @@ public class JobTests
         Assert.Contains("[ad] rewarded video played to the end", s);
         Assert.Contains("MoneyText: $128", s);
         Assert.DoesNotContain("OfflinePlane", s);
+    }
+
+    [Fact]
+    public void OfflineTimeCountsEveryDayAcrossAMonthEndAndReadsAnOlderTwelveHourStamp()
+    {
+        // Saved on the last day of a month of 31 days, or of February: not 30 days long.
+        var monthEnd = DateTime.Today.AddDays(-DateTime.Today.Day);
+        if (monthEnd.Day == 30) monthEnd = monthEnd.AddDays(-30);
+        int minutes = (DateTime.Today - monthEnd).Days * 24 * 60;
+        Assert.Contains($"OfflinePlane/amount: +${minutes}", new Game(null, Time(minutes)).Screen);
+
+        var now = DateTime.Now;
+        string midnightHour = now.AddDays(-1).AddHours(-now.Hour).ToString("M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
+        Assert.Contains($"OfflinePlane/amount: +${24 * 60 + now.Hour * 60}", new Game(null, "Time\t" + midnightHour).Screen);
     }
 
     [Fact]
