@@ -34,10 +34,12 @@ public class fish : MonoBehaviour
 
 
     /// <summary>
-    /// Picks a random facing and direction each time it leaves the pool.
+    /// Picks a random facing and direction, and starts the hook swing afresh, each time it leaves the pool.
     /// </summary>
     private void OnEnable()
     {
+        j = 0;
+        isFishZhuan = true;
         StartCoroutine(yuer());
         int side = UnityEngine.Random.Range(0, 2);
         if (side == 0)
