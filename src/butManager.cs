@@ -250,9 +250,9 @@ public class butManager : MonoBehaviour {
             int dayToMinute = (System.DateTime.Parse(Nowtime.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture) - System.DateTime.Parse(EXITtime.Split(' ')[0], System.Globalization.CultureInfo.InvariantCulture)).Days;
             //时间化为秒，EXIT的「PM」时交替
             NOWtimeInt = int.Parse(Nowtime.Split(' ')[1].Split(':')[0]) * 60 * 60 + int.Parse(Nowtime.Split(' ')[1].Split(':')[1]) * 60 + int.Parse(Nowtime.Split(' ')[1].Split(':')[2]);
-            // Stamps are written on the 24-hour clock; a 12-hour one (an older save) reads 12 AM as
-            // hour 0 and a "PM" hour as 12 more.
-            NOWtimeInt = Nowtime.Contains("PM") ? NOWtimeInt % (12 * 60 * 60) + 12 * 60 * 60 : Nowtime.Contains("AM") ? NOWtimeInt % (12 * 60 * 60) : NOWtimeInt;
+            // Stamps are written on the 24-hour clock, so Nowtime has no "PM"; a 12-hour EXITtime (an
+            // older save) reads 12 AM as hour 0 and a "PM" hour as 12 more.
+            NOWtimeInt = Nowtime.Contains("PM") ? NOWtimeInt + 12 * 60 * 60 : NOWtimeInt;
             EXITtimeInt = int.Parse(EXITtime.Split(' ')[1].Split(':')[0]) * 60 * 60 + int.Parse(EXITtime.Split(' ')[1].Split(':')[1]) * 60 + int.Parse(EXITtime.Split(' ')[1].Split(':')[2]);
             EXITtimeInt = EXITtime.Contains("PM") ? EXITtimeInt % (12 * 60 * 60) + 12 * 60 * 60 : EXITtime.Contains("AM") ? EXITtimeInt % (12 * 60 * 60) : EXITtimeInt;
             // Elapsed minutes: the second difference in whole minutes plus the day difference
