@@ -184,7 +184,7 @@ public class BGmanager : MonoBehaviour
         GouMove += Mathf.Abs(gouSpeed);
         if (ISmi) {
             // Depth display: at speed 30 each tick adds 0.153 m.
-            MI += 0.153f*((float)gouSpeed/30f);
+            MI += 0.153f*(gouSpeed/30f);
             MIText.text = (int)MI + "m";
         }
         

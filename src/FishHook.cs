@@ -78,7 +78,7 @@ public class FishHook : MonoBehaviour {
             go = objectPool.GetInstance()._Instantiate(FishPrefab.name);
             if (go == null)
             {
-                go = Instantiate(FishPrefab) as GameObject;
+                go = Instantiate(FishPrefab);
             }
             go.transform.parent = transform.parent;//创建一个可显示捕获鱼信息的小窗口
             go.transform.localPosition = con.transform.localPosition + new Vector3(-15, 20, 0);

@@ -82,7 +82,7 @@ public class butManager : MonoBehaviour {
         {
             //双倍奖励
             AdvertManager.messagint = 2;
-            if (AdvertManager.objU2A.Call<bool>("showADReward", new object[] { "Canvas" }))
+            if (AdvertManager.objU2A.Call<bool>("showADReward", "Canvas"))
             {
 
             }
@@ -173,7 +173,7 @@ public class butManager : MonoBehaviour {
                 {
                     // Past level 11 income grows exponentially. At level 12, 1.6338 * e^2.1348 ≈
                     // 13.8, so 14 per minute, up from 11.
-                    shouyi = (int)(1.6338f * Mathf.Pow(2.7182817f, 0.1779f * lOffline) + 0.5f);
+                    shouyi = (int)(1.6338f * Mathf.Pow((float)System.Math.E, 0.1779f * lOffline) + 0.5f);
                 }
                 else
                 {
@@ -262,7 +262,7 @@ public class butManager : MonoBehaviour {
             if (ischaping && Offlinetime >= 2)
             {
                 ischaping = false;
-                if (AdvertManager.objU2A.Call<bool>("showADButton", new object[] { "Canvas" }))
+                if (AdvertManager.objU2A.Call<bool>("showADButton", "Canvas"))
                 {
 
                 }

@@ -64,9 +64,8 @@ public class objectPool{
         }
         else//如果没有找到对应的key ，就添加存入 字典一个对应的
         {
-            List<GameObject> goList = new List<GameObject>();
             // First return of a name creates its list, so later gets can find it.
-            Pool[s] =  (goList);
+            Pool[s] = new List<GameObject>();
             Pool[s].Add(go);
         }
     }
