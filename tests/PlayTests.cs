@@ -7,8 +7,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static Game;
 
-/// <summary>The jobs of the game, each run through the example as a user runs it.</summary>
-public class JobTests
+/// <summary>What a player does, each run through the example as a user runs it.</summary>
+public class PlayTests
 {
     static readonly Dictionary<string, int> Score = new Dictionary<string, int> { ["small"] = 5, ["middle"] = 10, ["big"] = 25, ["shell"] = 15 };
 

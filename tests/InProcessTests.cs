@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>In-process, through the project's own classes on the engine stand-in.</summary>
-public class PoolTests
+public class InProcessTests
 {
     [Fact]
     public void DestoryStoresACopyUnderItsNameAndInstantiateHandsItBackOnce()
